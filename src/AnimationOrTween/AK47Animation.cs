@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace AnimationOrTween {
+	public enum Trigger {
+		OnClick,
+		OnHover,
+		OnPress,
+		OnHoverTrue,
+		OnHoverFalse,
+		OnPressTrue,
+		OnPressFalse,
+		OnActivate,
+		OnActivateTrue,
+		OnActivateFalse,
+		OnDoubleClick,
+		OnSelect,
+		OnSelectTrue,
+		OnSelectFalse,
+	}
+
+	/// <summary>
+	/// Reverse is negative and forward is positive, matching DisableCondition.
+	/// </summary>
+	public enum Direction {
+		Reverse = -1,
+		Toggle  =  0,
+		Forward =  1,
+	}
+
+	public enum EnableCondition {
+		DoNothing,
+		EnableThenPlay,
+	}
+
+	public enum DisableCondition {
+		DisableAfterReverse = -1,
+		DoNotDisable = 0,
+		DisableAfterForward = 1,
+	}
+}
