@@ -288,7 +288,7 @@ public class NPC_AI : MonoBehaviour
 
             if (runningAwayCheckEnabled)
             {
-                InvokeRepeating("checkIfShouldRunFrom", runningCheckFrequency, runningCheckFrequency);
+                InvokeRepeating("checkIfShouldRun", runningCheckFrequency, runningCheckFrequency);
             }
             else if (chasingCheckEnabled)
             {

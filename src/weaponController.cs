@@ -277,7 +277,7 @@ public class weaponController : MonoBehaviour {
 		bullet.rigidbody.angularVelocity = Vector3.zero;
 		if (bullet.GetComponent<BulletController> () != null)
 		{
-			if (bullet.GetComponent<BulletController> ().bulletType == BulletController.BulletType.GRENADE)
+			if (bullet.GetComponent<BulletController> ().bulletType == BulletController.BulletType.Molotov)
 			bullet.rigidbody.AddTorque (100,100,1);
 		}
 		if (bullet.GetComponent<AxeController> () != null) {
