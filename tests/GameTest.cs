@@ -36,11 +36,15 @@ public abstract class GameTest {
 
 	protected static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 
+	protected static GameObject Box(string name, Vector3 position, bool trigger = false) {
+		GameObject o = new GameObject(name);
+		o.transform.position = position;
+		o.AddComponent<BoxCollider>().isTrigger = trigger;
+		return o;
+	}
+
 	protected static T Box<T>(string name, Vector3 position, bool trigger = false) where T : Component, new() {
-		T c = Add<T>(name);
-		c.transform.position = position;
-		c.gameObject.AddComponent<BoxCollider>().isTrigger = trigger;
-		return c;
+		return Box(name, position, trigger).AddComponent<T>();
 	}
 
 	/// <summary>

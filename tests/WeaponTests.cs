@@ -120,7 +120,7 @@ public class ShootingTests : WeaponTest {
 	public void TapsOverTheUiOrOnLayer16_AreIgnored() {
 		weaponController rifle = Weapon("Rifle", weaponController.Type.Rifle, 30);
 		rifle.useRayCasting = true;
-		Box<Transform>("FireButton", At(0, 0.5f, 20)).gameObject.layer = 16;
+		Box("FireButton", At(0, 0.5f, 20)).layer = 16;
 		Engine.Run(0.2f);
 		Tap(At(0, 0.5f, 20));
 		UICamera.hoveredObject = weapons.ammoUI.gameObject;
