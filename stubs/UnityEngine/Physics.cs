@@ -20,11 +20,12 @@ namespace UnityEngine {
 				body.transform.position += body.velocity * dt;
 			}
 			List<Collider> colliders = Colliders();
+			bool[] bodies = colliders.Select(c => c.rigidbody != null).ToArray();
 			var touching = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {
 					Collider a = colliders[i], b = colliders[j];
-					if (a.gameObject == b.gameObject || (a.rigidbody == null && b.rigidbody == null)) continue;
+					if (a.gameObject == b.gameObject || !(bodies[i] || bodies[j])) continue;
 					Vector3 d = a.Center - b.Center, e = a.Extents + b.Extents;
 					if (Math.Abs(d.x) < e.x && Math.Abs(d.y) < e.y && Math.Abs(d.z) < e.z) touching.Add((a, b));
 				}
