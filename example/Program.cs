@@ -120,13 +120,13 @@ public static class Program {
 		weapons.groundLayer = (1 << Ground) | 1;
 		Transform barrel = Place(new GameObject("Barrel"), 0, 2.6f, 2.5f).transform;
 		weapons.weapons = new[] {
-			Weapon(weapons, "AT4", weaponController.Type.Rifle, 3, 100, 3000, barrel, hunter,
+			Weapon(weapons, "AT4", weaponController.Type.Rifle, 3, 100, 400, barrel, hunter,
 				Bullets("Rocket", 3, false, BulletController.BulletType.Normal, true)),
 			Weapon(weapons, "Shotgun", weaponController.Type.Rifle, 10, 40, 2000, barrel, hunter),
 			Weapon(weapons, "Rifle", weaponController.Type.Rifle, 30, 60, 0, barrel, hunter),
-			Weapon(weapons, "Axe", weaponController.Type.ThrowObject, 5, 80, 20, barrel, hunter,
+			Weapon(weapons, "Axe", weaponController.Type.ThrowObject, 5, 80, 2, barrel, hunter,
 				Bullets("AxeBlade", 1, true, BulletController.BulletType.Axe, false)),
-			Weapon(weapons, "Molotov", weaponController.Type.ThrowObject, 5, 80, 20, barrel, hunter,
+			Weapon(weapons, "Molotov", weaponController.Type.ThrowObject, 5, 80, 2, barrel, hunter,
 				Bullets("Bottle", 1, true, BulletController.BulletType.Molotov, false)),
 		};
 		weapons.weapons[0].explosion = true;
