@@ -46,6 +46,7 @@ public class NPC_AITests : GameTest {
 		ai.chasingEnabled = ai.chasingCheckEnabled = true;
 		ai.catchReceiver = Add<Notifuer>("Receiver").gameObject;
 		ai.catchFunctionName = "press";
+		ai.chasingAudioClip = Clip("roar");
 		ai.attackingAudioClip = Clip("attack");
 		Engine.Run(1.1f);
 		Assert.Equal(NPC_AI.AiState.Chase, ai.state);

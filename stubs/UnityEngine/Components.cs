@@ -100,11 +100,16 @@ namespace UnityEngine {
 		public bool mute;
 		public float volume = 1, dopplerLevel = 1, minDistance = 1, maxDistance = 500;
 		public AudioRolloffMode rolloffMode;
-		public bool isPlaying { get; private set; }
+		int playedFrame = -1;
+
+		/// <summary>
+		/// A sound here has no length: it plays during the frame in which Play ran.
+		/// </summary>
+		public bool isPlaying { get { return playedFrame == Engine.frame; } }
 
 		public void Play() {
 			if (clip == null) return;
-			isPlaying = true;
+			playedFrame = Engine.frame;
 			if (!mute) Console.WriteLine("[sound " + clip.name + "]");
 		}
 	}

@@ -30,7 +30,7 @@ namespace UnityEngine {
 		internal static float clock;
 		internal static int pendingScene = -1;
 		static List<(string name, Action build)> scenes = new List<(string, Action)>();
-		static int frame;
+		internal static int frame;
 		static float fixedTime;
 
 		public static void AddScene(string name, Action build) { scenes.Add((name, build)); }
