@@ -74,7 +74,7 @@ namespace UnityEngine {
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		/// <summary>
-		/// Turns up onto to, about their common perpendicular.
+		/// Turns from onto to, about their common perpendicular.
 		/// </summary>
 		public static Quaternion FromToRotation(Vector3 from, Vector3 to) {
 			from = from.normalized;
