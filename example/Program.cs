@@ -157,6 +157,7 @@ public static class Program {
 			ItemController item = pickup.AddComponent<ItemController>();
 			item.wController = weapon;
 			item.pickWeaponAudioClip = Clip("pickup");
+			item.groundLayer = 1 << Ground;
 		}
 	}
 

@@ -49,8 +49,8 @@ public class CameraCullingMask : MonoBehaviour {
 		// Unity expects one entry per layer (32). A zero entry means that layer uses the far clip
 		// plane.
 		float[] distance = new float[32];
-		// Only layers 8, 12 and 17 get their own cull distances. The far plane and fog differ per
-		// preset.
+		// Only layers 8, 12 and 17 get their own cull distances. The distances, far plane and fog
+		// differ per preset.
 		if(quality == "NEW_HIGH")
 		{
 			distance[12]=high1;
@@ -67,9 +67,9 @@ public class CameraCullingMask : MonoBehaviour {
 		}
 		else if(quality=="NEW_MEDIUM")
 		{
-			distance[12]=high1;
-			distance[17]=high2;
-			distance[8]=high2;
+			distance[12]=med1;
+			distance[17]=med2;
+			distance[8]=med2;
 
 			RenderSettings.fog=medFog;
 			RenderSettings.fogStartDistance=medStart;
@@ -80,9 +80,9 @@ public class CameraCullingMask : MonoBehaviour {
 		}
 		else//low
 		{
-			distance[12]=high1;
-			distance[17]=high2;
-			distance[8]=high2;
+			distance[12]=low1;
+			distance[17]=low2;
+			distance[8]=low2;
 
 			RenderSettings.fog=lowFog;
 			RenderSettings.fogStartDistance=lowStart;

@@ -50,7 +50,7 @@ public class GameController : MonoBehaviour
 
 		}
 		
-		audio.mute = false;
+		audio.mute = PlayerPrefs.HasKey("MUSIC_ON")&&PlayerPrefs.GetInt("MUSIC_ON") == 0;
 		
 	}
 
@@ -60,8 +60,10 @@ public class GameController : MonoBehaviour
 		
 		for(int i=0;i<audios.Length;i++)
 		{
-			audios[i].mute = false;			
+			audios[i].mute = PlayerPrefs.HasKey("AUDIO_ON")&&PlayerPrefs.GetInt("AUDIO_ON") == 0;			
 		}
+		
+		audio.mute = PlayerPrefs.HasKey("MUSIC_ON")&&PlayerPrefs.GetInt("MUSIC_ON") == 0;
 	}
 	
 	void MuteMusic()
@@ -239,7 +241,7 @@ public class GameController : MonoBehaviour
 	
 	void CheckGround (Transform gasContainer, Vector3 randomPosition)
 	{		
-		if(Physics.Raycast(gasContainer.position,-Vector3.up,out hit,groundLayer))
+		if(Physics.Raycast(gasContainer.position,-Vector3.up,out hit,Mathf.Infinity,groundLayer))
 		{
 			if(hit.transform.gameObject.layer == 8)
 			{

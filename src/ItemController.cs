@@ -56,7 +56,7 @@ public class ItemController : MonoBehaviour
 
 	void CheckGround (Transform item, Vector3 randomPosition)
 	{		
-		if(Physics.Raycast(item.position,-Vector3.up,out hit,Mathf.Infinity))
+		if(Physics.Raycast(item.position,-Vector3.up,out hit,Mathf.Infinity,groundLayer))
 		{
 			if(hit.transform.gameObject.layer == 8)
 			{

@@ -107,6 +107,7 @@ public class NPC_AI : MonoBehaviour
 
     private Boolean chasingSoundEnable = true;
     private Boolean attackingSoundEnable = true;
+    private bool changingState = false;
 
     private void Start()
     {
@@ -131,7 +132,6 @@ public class NPC_AI : MonoBehaviour
             playerFound = true;
         }
         setAnimationNamesAndSpeeds();
-        changeState(state);
 
         if (runningAwayEnabled || chasingEnabled)
         {
@@ -142,6 +142,7 @@ public class NPC_AI : MonoBehaviour
             audio.maxDistance = 66.0f;
             audio.rolloffMode = AudioRolloffMode.Linear;
         }
+        changeState(state);
     }
 
     private void resetRaycastsEnabled()
@@ -272,7 +273,9 @@ public class NPC_AI : MonoBehaviour
     IEnumerator ChangeStateAfter(AiState newState, float sec)
     {
         yield return new WaitForSeconds(sec);
-        changeState(newState);
+        changingState = false;
+        if (state != AiState.Dead)
+            changeState(newState);
     }
 
     public void changeState(AiState newState)
@@ -309,7 +312,7 @@ public class NPC_AI : MonoBehaviour
 
                 if (!audio.isPlaying && attackingSoundEnable)
                 {
-                    NGUITools.PlaySound(attackingAudioClip);
+                    NGUITools.PlaySound(attackingTalkAudioClip);
                     audio.clip = attackingAudioClip;
                     audio.Play();
                     attackingSoundEnable = false;
@@ -358,7 +361,7 @@ public class NPC_AI : MonoBehaviour
                     animation.clip = animation.GetClip(TWEEN_ANIMATION_NAME);
                     if (modifyAnimationSpeed)
                     {
-                        animation["walk"].speed = tweenSpeed * tweenAnimationMultiplayer;
+                        animation[TWEEN_ANIMATION_NAME].speed = tweenSpeed * tweenAnimationMultiplayer;
                     }
                     animation.Play();
                 }
@@ -396,6 +399,7 @@ public class NPC_AI : MonoBehaviour
                 }
                 break;
             case AiState.RandomRun:
+                state = newState;
                 toggleRun(true, true);
                 if (stopCheckEnabled)
                 {
@@ -489,8 +493,9 @@ public class NPC_AI : MonoBehaviour
                 direction.y = 0;
                 myTransform.forward = direction;
 
-                if (checkIfChaseTargetIsNear() == false)
+                if (checkIfChaseTargetIsNear() == false && !changingState)
                 {
+                    changingState = true;
                     StartCoroutine(ChangeStateAfter(AiState.Chase, 1.0f));
                 }
                 break;
@@ -681,7 +686,7 @@ public class NPC_AI : MonoBehaviour
         if (randomFollow)
         {
             Vector2 rand = Random.insideUnitCircle;
-            goToPosition = followObject.position + new Vector3(rand.x, startPosition.y, rand.y).normalized * followRandomRadius;
+            goToPosition = followObject.position + new Vector3(rand.x, 0, rand.y).normalized * followRandomRadius;
         }
         else
         {
@@ -689,13 +694,13 @@ public class NPC_AI : MonoBehaviour
         }
         float distance = (goToPosition - myTransform.position).magnitude;
         tempFollowSpeed = distance / constantFollowFrequency;
-        if (animation[WALK_ANIMATION_NAME] != null && modifyAnimationSpeed)
-        {
-            animation[WALK_ANIMATION_NAME].speed = walkAnimationMultiplayer * tempFollowSpeed;
-        }
         if (tempFollowSpeed > followMaxSpeed)
         {
             tempFollowSpeed = followMaxSpeed;
+        }
+        if (animation[WALK_ANIMATION_NAME] != null && modifyAnimationSpeed)
+        {
+            animation[WALK_ANIMATION_NAME].speed = walkAnimationMultiplayer * tempFollowSpeed;
         }
     }
 
@@ -810,7 +815,7 @@ public class NPC_AI : MonoBehaviour
     public void changeTargetOnSphere()
     {
         Vector2 rand = Random.insideUnitCircle;
-        goToPosition = startPosition + new Vector3(rand.x, startPosition.y, rand.y).normalized * freeRoamLimitDistance;
+        goToPosition = startPosition + new Vector3(rand.x, 0, rand.y).normalized * freeRoamLimitDistance;
     }
 
     public void changeRandomDirection()
@@ -825,7 +830,7 @@ public class NPC_AI : MonoBehaviour
     public void changeRandomRunAwayDirection()
     {
         var rand = Random.insideUnitCircle;
-        goToPosition = myTransform.position + (myTransform.position - player.position).normalized * runRandomRadius + new Vector3(rand.x, myTransform.position.y, rand.y).normalized * runRandomRadius;
+        goToPosition = myTransform.position + (myTransform.position - player.position).normalized * runRandomRadius + new Vector3(rand.x, 0, rand.y).normalized * runRandomRadius;
         var endRunDistance = myTransform.position + (goToPosition - myTransform.position).normalized * runRandomMaxTime * runSpeed;
         Invoke("changeRandomRunAwayDirection", (Random.value * (runRandomMaxTime - runRandomMinTime)) + runRandomMinTime);
     }

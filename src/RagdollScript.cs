@@ -148,6 +148,7 @@ public class RagdollScript : MonoBehaviour {
         RightHorseLink.rigidbody.velocity = Vector3.zero;
 
         // включаем гравитацию для рагдолла
+        Root.rigidbody.useGravity = true;
         Head.rigidbody.useGravity = true;
         LeftArm.rigidbody.useGravity = true;
         LeftForeArm.rigidbody.useGravity = true;
@@ -207,7 +208,7 @@ public class RagdollScript : MonoBehaviour {
         // A killAfter of zero or less keeps the ragdoll until enableDeath(true) is called or
         // something else destroys it.
         if (killAfter > 0)
-            StartCoroutine(deleteRagdoll(killAfter));
+            StartCoroutine("deleteRagdoll", killAfter);
     }
 
     /////@brief Starts death timer and destroyes GameObject after timer's expiration
@@ -230,7 +231,7 @@ public class RagdollScript : MonoBehaviour {
     public void enableDeath(bool enable) {
         // Each call with true starts another timer, even if one is already running.
         if(enable)
-            StartCoroutine(deleteRagdoll(killAfter));
+            StartCoroutine("deleteRagdoll", killAfter);
         else
             StopCoroutine("deleteRagdoll");
     }

@@ -34,6 +34,9 @@ public class SettingContoller : MonoBehaviour {
         if (PlayerPrefs.HasKey("MUSIC_ON"))
             musicEnabled = PlayerPrefs.GetInt("MUSIC_ON");
 
+        if (PlayerPrefs.HasKey("GYRO_ON"))
+            gyroEnabled = PlayerPrefs.GetInt("GYRO_ON");
+
         print("MUSIC:  " + musicEnabled);
 
         // QualityColors needs at least three entries: 0 for low, 1 for medium and 2 for high. A

@@ -16,6 +16,7 @@ public class WeaponsController : MonoBehaviour {
     private RaycastHit hit; //!< цель куда попал луч из ray
     public LayerMask groundLayer; //!< слой, по которому проверяется попадание луча из ray
     private int index;
+    private int skipped; //!< how many empty weapons NextWeapon is skipping in a row
 
     public UIButton button1;
     public Transform testSphere; //!< НЕ ИСПОЛЬЗУЕТСЯ
@@ -85,14 +86,17 @@ public class WeaponsController : MonoBehaviour {
             index++;
 
         // A weapon with ammo -1 is skipped before switching. One with ammo 0 is switched to and
-        // then skipped.
+        // then skipped, unless every weapon has been skipped already.
         if(weapons[index].ammo == -1)
             NextWeapon();
 
         ChangeWeapon();
 
-        if(currentWeapon.ammo == 0)
+        if(currentWeapon.ammo == 0 && skipped < weapons.Length) {
+           skipped++;
            NextWeapon();
+           skipped--;
+        }
 
         UpdateWeaponIcon();
         audio.Play();

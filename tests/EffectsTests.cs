@@ -73,7 +73,7 @@ public class RagdollTests : GameTest {
 		Engine.Step();
 		Assert.False(ragdoll.animation.enabled);
 		Assert.All(bones, b => Assert.True(b.collider.enabled && b.rigidbody.constraints == RigidbodyConstraints.None));
-		Assert.True(ragdoll.Spine.rigidbody.useGravity && ragdoll.rigidbody.isKinematic && !ragdoll.collider.enabled);
+		Assert.True(ragdoll.Root.rigidbody.useGravity && ragdoll.Spine.rigidbody.useGravity && ragdoll.rigidbody.isKinematic && !ragdoll.collider.enabled);
 		ragdoll.SetVelocity(At(0, 5, 0));
 		Assert.Equal(At(0, 5, 0), ragdoll.LeftCalf.rigidbody.velocity);
 		Engine.Run(2.1f);

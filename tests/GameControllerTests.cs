@@ -44,6 +44,7 @@ public abstract class LevelTest : GameTest {
 public class GameControllerTests : LevelTest {
 	[Fact]
 	public void Start_PutsGasOnTheGround_ThenShowsTheTipTouchUiAndVoices() {
+		Box("Tree", At(0, 60, 0)).GetComponent<BoxCollider>().size = At(2000, 1, 2000);
 		Engine.Step();
 		Vector3 can = game.gasContainers[0].position;
 		Assert.Equal(1, can.y, 3);
@@ -99,6 +100,7 @@ public class GameControllerTests : LevelTest {
 
 	[Fact]
 	public void PauseResumeRestartAndMenu_FollowTheButtons() {
+		PlayerPrefs.SetInt("MUSIC_ON", 0);
 		Engine.Step();
 		game.gameObject.SendMessage("Pause");
 		Assert.Equal(0, Time.timeScale);
@@ -110,6 +112,7 @@ public class GameControllerTests : LevelTest {
 		game.gameObject.SendMessage("Resume");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(game.popupUI.active || game.gameoverUI.active || engine.mute);
+		Assert.True(music.mute);
 
 		game.gameObject.SendMessage("Restart");
 		Engine.Step();
@@ -167,10 +170,12 @@ public class ItemControllerTests : GameTest {
 		item = Box<ItemController>("Shotgun", At(0, 0, 0), true);
 		item.wController = shotgun;
 		item.pickWeaponAudioClip = Clip("pickup");
+		item.groundLayer = 1 << 8;
 	}
 
 	[Fact]
 	public void ThePlayerTouchingAnItem_RefillsThatWeapon_AndMovesTheItem() {
+		Box("Tree", At(0, 60, 0)).GetComponent<BoxCollider>().size = At(2000, 1, 2000);
 		Engine.Step();
 		Vector3 onGround = item.transform.position;
 		Assert.Equal(3, onGround.y, 3);

@@ -58,6 +58,40 @@ public class NPC_AITests : GameTest {
 	}
 
 	[Fact]
+	public void StartingInChase_ItChasesAtOnce() {
+		ai.chasingEnabled = true;
+		ai.chasingAudioClip = Clip("roar");
+		ai.state = NPC_AI.AiState.Chase;
+		Object.Destroy(ai.audio);
+		Engine.Step();
+		Assert.Contains("[sound roar]", Printed);
+	}
+
+	[Fact]
+	public void OutOfReach_AnAttackerChasesAgainOnceAfterASecond_ButNotWhenDead() {
+		ai.chasingEnabled = true;
+		ai.screamAudio = new[] { Clip("scream") };
+		Engine.Step();
+		ai.changeState(NPC_AI.AiState.Attack);
+		Engine.Run(1.5f);
+		Assert.Equal(2, Printed.Split("[sound scream]").Length);
+
+		ai.changeState(NPC_AI.AiState.Attack);
+		Engine.Step();
+		ai.die();
+		Engine.Run(1.5f);
+		Assert.Equal(NPC_AI.AiState.Dead, ai.state);
+	}
+
+	[Fact]
+	public void HighUp_ItRoamsOutToItsSphere() {
+		ai.transform.position = At(0, 20, 8);
+		ai.isFreeRoamSphereLimited = true;
+		Engine.Run(1);
+		Assert.True((ai.transform.position - At(0, 20, 8)).magnitude > 2);
+	}
+
+	[Fact]
 	public void ARunnerFarAway_RunsRandomly_ThenRoamsPastMaxDistance() {
 		ai.runningAwayEnabled = ai.stopCheckEnabled = true;
 		ai.randomRunDistance = 12;

@@ -45,10 +45,11 @@ public class SettingContollerTests : GameTest {
 	public void Start_ReadsTheSavedSwitches_AndASecondFlipTurnsThemBack() {
 		PlayerPrefs.SetInt("AUDIO_ON", 0);
 		PlayerPrefs.SetInt("MUSIC_ON", 0);
+		PlayerPrefs.SetInt("GYRO_ON", 0);
 		Engine.Step();
 		Assert.Equal("low", settings.QualityValue.text);
 
-		foreach (string method in new[] { "switchSound", "switchMusic", "switchControlls", "switchControlls" })
+		foreach (string method in new[] { "switchSound", "switchMusic", "switchControlls" })
 			settings.gameObject.SendMessage(method);
 		Assert.Equal("audio_button", settings.SoundButtonSprite.spriteName);
 		Assert.Equal("music_button", settings.AudioButtonSprite.spriteName);
@@ -61,10 +62,10 @@ public class SettingContollerTests : GameTest {
 
 public class CameraCullingMaskTests : GameTest {
 	[Theory]
-	[InlineData(null, 70, true, 25, 45, 0.02f)]
-	[InlineData("NEW_MEDIUM", 85, true, 45, 84, 0.01f)]
-	[InlineData("NEW_HIGH", 150, true, 75, 149, 0.01f)]
-	public void Start_SetsCullDistancesFogAndFarPlaneForTheQuality(string quality, float far, bool fog, float fogStart, float fogEnd, float density) {
+	[InlineData(null, 70, true, 25, 45, 0.02f, 40, 70)]
+	[InlineData("NEW_MEDIUM", 85, true, 45, 84, 0.01f, 67, 40)]
+	[InlineData("NEW_HIGH", 150, true, 75, 149, 0.01f, 150, 75)]
+	public void Start_SetsCullDistancesFogAndFarPlaneForTheQuality(string quality, float far, bool fog, float fogStart, float fogEnd, float density, float cull8, float cull12) {
 		if (quality != null) PlayerPrefs.SetString("QUALITY", quality);
 		Camera camera = Add<Camera>("Camera");
 		camera.gameObject.AddComponent<CameraCullingMask>();
@@ -73,7 +74,7 @@ public class CameraCullingMaskTests : GameTest {
 
 		Assert.Equal(far, camera.farClipPlane);
 		Assert.Equal((fog, fogStart, fogEnd, density), (RenderSettings.fog, RenderSettings.fogStartDistance, RenderSettings.fogEndDistance, RenderSettings.fogDensity));
-		Assert.Equal(new float[] { 150, 75, 150 }, new[] { camera.layerCullDistances[8], camera.layerCullDistances[12], camera.layerCullDistances[17] });
+		Assert.Equal(new[] { cull8, cull12, cull8 }, new[] { camera.layerCullDistances[8], camera.layerCullDistances[12], camera.layerCullDistances[17] });
 		Assert.Equal(32, camera.layerCullDistances.Length);
 	}
 }

@@ -83,7 +83,7 @@ public class WeaponsControllerTests : WeaponTest {
 	}
 
 	[Fact]
-	public void NextWeapon_SkipsWeaponsWithAmmoMinusOneOrZero() {
+	public void NextWeapon_SkipsWeaponsWithAmmoMinusOneOrZero_UntilAllAreEmpty() {
 		weaponController first = Weapon("Rifle", weaponController.Type.Rifle, 30);
 		Weapon("AT4", weaponController.Type.Rifle, 3).ammo = -1;
 		Weapon("Axe", weaponController.Type.ThrowObject, 5).ammo = 0;
@@ -92,6 +92,9 @@ public class WeaponsControllerTests : WeaponTest {
 		Assert.Same(first, weapons.currentWeapon);
 		weapons.gameObject.SendMessage("NextWeapon");
 		Assert.Same(last, weapons.currentWeapon);
+		first.ammo = last.ammo = 0;
+		weapons.gameObject.SendMessage("NextWeapon");
+		Assert.Equal(0, weapons.currentWeapon.ammo);
 	}
 }
 

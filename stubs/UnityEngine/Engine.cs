@@ -64,10 +64,8 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body) {
-			string type = body.GetType().Name;
-			int open = type.IndexOf('<'), close = type.IndexOf('>');
-			Routine r = new Routine { owner = owner, body = body, method = open >= 0 && close > open ? type.Substring(open + 1, close - open - 1) : type };
+		internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body, string method) {
+			Routine r = new Routine { owner = owner, body = body, method = method };
 			if (Advance(r)) routines.Add(r);
 		}
 

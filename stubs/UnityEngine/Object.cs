@@ -185,7 +185,16 @@ namespace UnityEngine {
 
 		public static void print(object message) { Console.WriteLine(message); }
 
-		public void StartCoroutine(IEnumerator routine) { Engine.StartCoroutine(this, routine); }
+		public void StartCoroutine(IEnumerator routine) { Engine.StartCoroutine(this, routine, null); }
+
+		/// <summary>
+		/// Starts the named coroutine method with its one argument; only one started by name can be
+		/// stopped by name.
+		/// </summary>
+		public void StartCoroutine(string methodName, object value) {
+			MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			Engine.StartCoroutine(this, (IEnumerator)method.Invoke(this, new[] { value }), methodName);
+		}
 
 		public void StopCoroutine(string methodName) {
 			Engine.routines.RemoveAll(r => r.owner == this && r.method == methodName);
