@@ -42,7 +42,7 @@ public class WeaponsController : MonoBehaviour {
         NextWeapon();
     }
 
-    /// SimpleTap метод library plugin. Вызывается когда пользователь
+    /// SimpleTap метод EasyTouch plugin. Вызывается когда пользователь
     /// кликает на экран, кроме случаев когда:
     ///         - тап по UI (иконка оружия, стрелки смены оружия)
     ///         - уже происходит выстрел.
