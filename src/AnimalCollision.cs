@@ -34,7 +34,7 @@ public class AnimalCollision : MonoBehaviour {
 		startHealth=health;
 		// Animals with NPC_AI grow harder every 40 s. The others only record their idle clip to
 		// return to after a hit.
-		if((bool)GetComponent<NPC_AI>())
+		if(GetComponent<NPC_AI>())
 		{
 			InvokeRepeating( "IncreaseDifficlulty", 1, DIFFICULTY_INCREASE_RATE);
 		}
@@ -78,7 +78,7 @@ public class AnimalCollision : MonoBehaviour {
 	public void Die(int demage)
 	{
 		// Damage never applies to animals with NPC_AI here.
-		if((bool)GetComponent<NPC_AI>())
+		if(GetComponent<NPC_AI>())
 		{
 			return;
 		}
@@ -122,7 +122,7 @@ public class AnimalCollision : MonoBehaviour {
 		// Cleared before the first yield, so Die calls during the 5 s death sequence return early.
 		isAlive = false;
 		yield return new WaitForSeconds(4f);
-		if((bool)rigidbody)
+		if(rigidbody)
 		{
 			rigidbody.velocity=Vector3.zero;
 			rigidbody.angularVelocity=Vector3.zero;
@@ -148,7 +148,7 @@ public class AnimalCollision : MonoBehaviour {
 	
 	public void Spawn ()
 	{
-		if(!(bool)GetComponent<NPC_AI>())
+		if(!GetComponent<NPC_AI>())
 		{
 			fire.active = false;
 		}
@@ -169,7 +169,7 @@ public class AnimalCollision : MonoBehaviour {
 		}
 		while (!CheckGround(transform.position) && maxAttempsToSpawn>0);
 		
-		if((bool)GetComponent<NPC_AI>())
+		if(GetComponent<NPC_AI>())
 		{
 			GetComponent<NPC_AI>().changeState(NPC_AI.AiState.FreeRoam);
 		}

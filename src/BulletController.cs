@@ -60,7 +60,7 @@ public class BulletController : MonoBehaviour {
 			other.rigidbody.velocity = ((Vector3.up/3) - (transform.position - other.transform.position).normalized) * forcePower;
 		}
 	
-		if((bool)other.GetComponent<NPC_AI>())
+		if(other.GetComponent<NPC_AI>())
 				{
 					other.GetComponent<NPC_AI>().changeState(NPC_AI.AiState.Dead);
 				}
