@@ -367,7 +367,6 @@ public class NPC_AI : MonoBehaviour
                 }
                 else
                 {//gdy tween nie ma fake path najbezpieczniej będzie przejść do stanu idle.
-                    state = state;
                     changeState(AiState.Idle);
                     return;
                 }
@@ -831,7 +830,6 @@ public class NPC_AI : MonoBehaviour
     {
         var rand = Random.insideUnitCircle;
         goToPosition = myTransform.position + (myTransform.position - player.position).normalized * runRandomRadius + new Vector3(rand.x, 0, rand.y).normalized * runRandomRadius;
-        var endRunDistance = myTransform.position + (goToPosition - myTransform.position).normalized * runRandomMaxTime * runSpeed;
         Invoke("changeRandomRunAwayDirection", (Random.value * (runRandomMaxTime - runRandomMinTime)) + runRandomMinTime);
     }
 
